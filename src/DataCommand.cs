@@ -140,7 +140,7 @@ public class DataCommand : MonoBehaviour
 	/// Dir is a step, usually plus or minus one. A step that would leave the range is ignored
 	/// rather than clamped: fullscreen is 0 to 1, and sound and music are 0 to 10.
 	/// </summary>
-	public void ChangeOption(string SentOption, int Dir, MenuButton SentParent) {
+	public void ChangeOption(string SentOption, int Dir, MenuButton SentParent = null) {
 
 		switch(SentOption) {
 		case "Resolution":

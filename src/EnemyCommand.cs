@@ -63,7 +63,7 @@ public class EnemyCommand : MonoBehaviour
   {
     if (!Arc.GameCommand.Paused)
     {
-      if (Arc.GameCommand.CurrentState != GameCommand.STATE.PEACE)
+      if (Arc.GameCommand.Difficulty != 0)
       {
         if (Arc.GameCommand.GameTime > AttackTimePeriod)
         {

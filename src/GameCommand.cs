@@ -80,4 +80,5 @@ public class GameCommand : MonoBehaviour
 public enum GameState {
 	MainMenu,
 	Skirmish,
+	Inactive,
 }

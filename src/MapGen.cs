@@ -48,7 +48,7 @@ public class MapGen : MonoBehaviour
 		this.CreateMesh();
 		this.CreateUVs();
 		this.CreateVegetation();
-		if (Arc.GameCommand.CurrentState != GameCommand.GameState.MainMenu)
+		if (Arc.GameCommand.CurrentState != GameState.MainMenu)
 		{
 			Arc.BuildCommand.Init();
 			Arc.EnemyBuildCommand.Init();
@@ -66,7 +66,7 @@ public class MapGen : MonoBehaviour
 		{
 			this.Terra[i].transform.parent = this.MapParent.transform;
 		}
-		if (Arc.GameCommand.CurrentState != GameCommand.GameState.MainMenu)
+		if (Arc.GameCommand.CurrentState != GameState.MainMenu)
 		{
 			Arc.FogMap.Init();
 			Arc.MiniMap.Init();

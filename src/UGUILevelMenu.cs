@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Arc;
 public class UGUILevelMenu : MonoBehaviour
 {
     [SerializeField]
@@ -28,12 +27,12 @@ public class UGUILevelMenu : MonoBehaviour
 	{
         
 		this.gameObject.SetActive(false);
-        GameCommand.Difficulty = 0;
+        Arc.GameCommand.Difficulty = 0;
         // Peaceful is difficulty 0 with enemies neither spawned nor destroyed. The other buttons
         // leave these two flags as they are.
-        ScenarioStructure.DestroyEnemy = false;
-        ScenarioStructure.SpawnEnemy = false;
-        GameCommand.ChangeState(GameState.Skirmish);
+        Arc.ScenarioStructure.DestroyEnemy = false;
+        Arc.ScenarioStructure.SpawnEnemy = false;
+        Arc.GameCommand.ChangeState(GameState.Skirmish);
         mMain.GetComponent<UGUIMain>().ShowArrowMenu(true);
 	}
     void OnEasyBtnEvent()
@@ -41,29 +40,29 @@ public class UGUILevelMenu : MonoBehaviour
         this.gameObject.SetActive(false);
         // Difficulty runs from 0 (peaceful) to 3 (hard), and each button sets it before entering
         // Skirmish.
-        GameCommand.Difficulty = 1;
-        GameCommand.ChangeState(GameState.Skirmish);
+        Arc.GameCommand.Difficulty = 1;
+        Arc.GameCommand.ChangeState(GameState.Skirmish);
         mMain.GetComponent<UGUIMain>().ShowArrowMenu(true);
     }
 	void OnNormalBtnEvent ()
 	{
         this.gameObject.SetActive(false);
-        GameCommand.Difficulty = 2;
-        GameCommand.ChangeState(GameState.Skirmish);
+        Arc.GameCommand.Difficulty = 2;
+        Arc.GameCommand.ChangeState(GameState.Skirmish);
         mMain.GetComponent<UGUIMain>().ShowArrowMenu(true);
     }
     void OnHardBtnEvent()
     {
         this.gameObject.SetActive(false);
-        GameCommand.Difficulty = 3;
-        GameCommand.ChangeState(GameState.Skirmish);
+        Arc.GameCommand.Difficulty = 3;
+        Arc.GameCommand.ChangeState(GameState.Skirmish);
         mMain.GetComponent<UGUIMain>().ShowArrowMenu(true);
     }
     void OnBackBtnEvent()
     {
         this.gameObject.SetActive (false);
         // Only Back resets the scenario structure. The difficulty buttons keep it.
-        ScenarioStructure.Reset ();
+        Arc.ScenarioStructure.Reset ();
         mMain.GetComponent<UGUIMain>().ShowNodeMenu(true);
     }
 }

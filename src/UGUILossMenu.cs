@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Arc;
 public class UGUILossMenu : MonoBehaviour
 {
 	[SerializeField]
