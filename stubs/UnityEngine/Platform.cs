@@ -137,7 +137,7 @@ namespace UnityEngine
                 if (typeof(T) == typeof(GameObject)) o = Prefab(path);
                 else if (typeof(T) == typeof(Texture2D)) o = new Texture2D(1, 1);
                 else o = (Object)Activator.CreateInstance(typeof(T), true);
-                o.name = path;
+                if (!(o is GameObject)) o.name = path;
                 loaded[key] = o;
             }
             return (T)o;
