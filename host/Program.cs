@@ -49,27 +49,36 @@ public class Game
         string verb = space < 0 ? line : line.Substring(0, space);
         string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
         string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        // What the player does on the UI reaches it within the next frame, after Start has run
+        // for the menus that just came up, as Unity's event system does.
+        Action uiEvents = null;
         switch (verb)
         {
             case "click":
-                Button button = Buttons().FirstOrDefault(b => b.name == rest || Label(b) == rest);
-                if (button == null) Say("no active button " + rest);
-                else button.onClick.Invoke();
+                uiEvents = () =>
+                {
+                    Button button = Buttons().LastOrDefault(b => b.name == rest || Label(b) == rest);
+                    if (button == null) Say("no active button " + rest);
+                    else button.onClick.Invoke();
+                };
                 break;
             case "hold":
                 string name = rest.Substring(0, rest.LastIndexOf(' '));
                 GameObject held = Find(name) ?? Buttons().Where(b => Label(b) == name).Select(b => b.gameObject).FirstOrDefault();
                 if (held == null) { Say("no active " + name); break; }
-                foreach (var t in held.components.OfType<EventTrigger>().ToArray()) t.OnPointerDown(new PointerEventData());
-                Frames(Seconds(words.Last()));
-                foreach (var t in held.components.OfType<EventTrigger>().ToArray()) t.OnPointerUp(new PointerEventData());
+                Engine.Frame(() => { foreach (var t in held.components.OfType<EventTrigger>().ToArray()) t.OnPointerDown(new PointerEventData()); });
+                Frames(Seconds(words.Last()) - 1);
+                uiEvents = () => { foreach (var t in held.components.OfType<EventTrigger>().ToArray()) t.OnPointerUp(new PointerEventData()); };
                 break;
             case "type":
                 string field = words[0], text = rest.Substring(field.Length).Trim();
-                InputField inputField = Active<InputField>().FirstOrDefault(f => f.name == field);
-                if (inputField == null) { Say("no active input " + field); break; }
-                inputField.text = text;
-                inputField.onEndEdit.Invoke(text);
+                uiEvents = () =>
+                {
+                    InputField inputField = Active<InputField>().FirstOrDefault(f => f.name == field);
+                    if (inputField == null) { Say("no active input " + field); return; }
+                    inputField.text = text;
+                    inputField.onEndEdit.Invoke(text);
+                };
                 break;
             case "mouse": Input.mouse = new Vector3(Number(words[0]), Number(words[1]), 0); break;
             case "at": Input.mouse = Arc.CameraControl.MainCam.WorldToScreenPoint(new Vector3(Number(words[0]), Number(words[1]), 0)); break;
@@ -98,7 +107,7 @@ public class Game
             case "quit": Engine.QuitRequested = true; return output.ToString();
             default: Say("unknown command " + verb); break;
         }
-        if (!Ended) Engine.Frame();
+        if (!Ended) Engine.Frame(uiEvents);
         return output.ToString();
     }
 
@@ -120,7 +129,12 @@ public class Game
         return Objects().SelectMany(o => o.components.OfType<T>()).ToList();
     }
 
-    static IEnumerable<Button> Buttons() { return Active<Button>(); }
+    /// <summary>Active buttons in drawing order, so the last of several that match is the one on top.</summary>
+    static IEnumerable<Button> Buttons()
+    {
+        return Engine.Objects.Where(o => o.transform.parent == null && o.activeSelf)
+            .SelectMany(o => Subtree(o.transform)).Select(t => t.GetComponent<Button>()).Where(b => b != null).ToList();
+    }
 
     static IEnumerable<Transform> Subtree(Transform t)
     {

@@ -72,7 +72,5 @@ public class BuildSub : MonoBehaviour
 		public void SubRelease()
 		{
 				Arc.AudioCommand.PlayUI ("Sub", "Release");
-
-				BuildWindow.RunAction (SubName);
 		}
 }

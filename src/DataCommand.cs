@@ -31,7 +31,7 @@ public class DataCommand : MonoBehaviour
 		if(Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) {
 			SavePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/Keep/Saves/";
 		} else {
-			SavePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support/Keep/Saves/";
+			SavePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + "/Library/Application Support/Keep/Saves/";
 		}
 		if(Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.WP8Player) {
 			SavePath = Application.persistentDataPath + "/Keep/";
@@ -348,10 +348,6 @@ public class DataCommand : MonoBehaviour
 			Arc.ScenarioStructure.SelectScenario(int.Parse(scenarioMode));
 			string continued = Splits[11];
 			Arc.ScenarioStructure.ScenarioContinued = int.Parse(continued) == 1 ? true : false;
-			string loadTime = Splits[13];
-			Arc.GameCommand.GameTime = float.Parse(loadTime);
-			string attackTime = Splits[14];
-			Arc.EnemyCommand.AttackTimePeriod = int.Parse(attackTime);
 			string diff = Splits[15];
 			Arc.GameCommand.Difficulty = int.Parse(diff);
 			if(Arc.GameCommand.Difficulty == 0) {
@@ -372,8 +368,12 @@ public class DataCommand : MonoBehaviour
 			}
 			
 			// The map has to be rebuilt before trees and rocks are removed and buildings are
-			// placed.
+			// placed. Its reset clears the match time and raid time, so they are read after it.
 			Arc.MapGen.NewMap();
+			string loadTime = Splits[13];
+			Arc.GameCommand.GameTime = float.Parse(loadTime);
+			string attackTime = Splits[14];
+			Arc.EnemyCommand.AttackTimePeriod = int.Parse(attackTime);
 
 			string[] Tree = Splits[2].Split("/"[0]);
 			if(Tree[0] != string.Empty) {

@@ -72,6 +72,7 @@ public class GameCommand : MonoBehaviour
 				Arc.CameraControl.MouseLocked = false;
 				Arc.CameraControl.KeyboardLocked = false;
 				Arc.MenusCommand.MenuStructure.CloseMenu();
+				Arc.UGUIMain.ShowResumeMenu(false);
 			}
 		}
 	}

@@ -500,12 +500,14 @@ public class MenuStructure:MonoBehaviour
 
 	/// <summary>
 	/// Coroutine that shows a Yes/Cancel prompt under SentView. It yields every frame until
-	/// MenuFunction sets UserInput to 1 or 2. The caller reads UserInput afterwards.
+	/// MenuFunction sets UserInput to 1 or 2, then closes the prompt. The caller reads UserInput
+	/// afterwards.
 	/// </summary>
 	public IEnumerator ShowConfirmationWarning(string SentView, string SentMessage)
 	{
 		CurrentView = SentView;
 		NewMenuParent();
+		MenuParent.SetActive(true);
 		
 		GameObject SureButton = new GameObject("SureButton");
 		SureButton.AddComponent<MenuButton>();
@@ -527,6 +529,7 @@ public class MenuStructure:MonoBehaviour
 		{
 			yield return null;
 		}
+		CloseMenu();
 
 		
 	}

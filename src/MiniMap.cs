@@ -103,9 +103,16 @@ public class MiniMap : MonoBehaviour
         Object.Destroy(GameObj);
     }
 
+    /// <summary>
+    /// Marks an attack at its point on the minimap, placed as Update places the view bars. Only one
+    /// alert is up at a time.
+    /// </summary>
     public void MapWarning(Vector2 SentPos)
     {
-
+        if (GameObj && !GameObject.FindWithTag("Warning"))
+        {
+            NewWarning(GameObj.transform.position - GameObj.GetComponent<MeshRenderer>().bounds.extents + new Vector3(SentPos.x / Arc.MapGen.mapWidth, SentPos.y / Arc.MapGen.mapHeight, 0) * GameObj.GetComponent<MeshRenderer>().bounds.size.x);
+        }
     }
 
     public void NewWarning(Vector2 WarnPos)

@@ -33,6 +33,10 @@ public class UGUILossMenu : MonoBehaviour
 	}
 	void OnNextBtnEvent()
 	{
+        Arc.GameCommand.ChangeState(GameState.MainMenu);
+        this.gameObject.SetActive(false);
+        mMain.GetComponent<UGUIMain>().ShowArrowMenu(false);
+        mMain.GetComponent<UGUIMain>().ShowScenariosMenu(true);
 	}
 	void OnMainMenuBtnEvent()
 	{

@@ -31,7 +31,10 @@ public class UGUIWinMenu : MonoBehaviour {
 		
 		void OnResumeBtnEvent()
 		{
-			// Only hides the screen; game state is untouched.
+			// Resumes as the pause menu's Resume does.
+			Arc.ScenarioStructure.ScenarioContinued = true;
+			Arc.GameCommand.PauseGame( false );
+
 			this.gameObject.SetActive( false );
 		}
 

@@ -313,9 +313,15 @@ public class UICommand : MonoBehaviour
                     if (Arc.BuildCommand.CurrentBlueprint != null)
                     {
                         Vector3 mousePos = Arc.CameraControl.MainCam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1f));
+                        // A wall is dragged: the press starts it here and the release places it.
+                        if (Arc.BuildCommand.CurrentBlueprint.FKType == "StoneWall")
+                        {
+                            Arc.BuildCommand.PlacingWall = true;
+                            WallStart = new Vector2(Mathf.Round(mousePos.x), Mathf.Round(mousePos.y));
+                        }
                         // Placement goes ahead only if the blueprint accepts the rounded tile
                         // position.
-                        if (Arc.BuildCommand.CurrentBlueprint.SetBlueprintPos((int)Mathf.Round(mousePos.x), (int)Mathf.Round(mousePos.y)))
+                        else if (Arc.BuildCommand.CurrentBlueprint.SetBlueprintPos((int)Mathf.Round(mousePos.x), (int)Mathf.Round(mousePos.y)))
                         {
                             // The first call only checks that resources cover the cost, and the
                             // second spends them. If the first check fails, nothing is spent.

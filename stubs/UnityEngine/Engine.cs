@@ -139,8 +139,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One frame: Start, Update, invokes, coroutines, then the end of frame.</summary>
-        internal static void Frame()
+        /// <summary>One frame: Start, the UI's pointer events, Update, invokes, coroutines, then the end of frame.</summary>
+        internal static void Frame(Action uiEvents = null)
         {
             Time.time += FrameTime;
             frameCount++;
@@ -149,6 +149,11 @@ namespace UnityEngine
                 if (mb.started || !mb.awoken || !Live(mb)) continue;
                 mb.started = true;
                 if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
+            }
+            if (uiEvents != null)
+            {
+                try { uiEvents(); }
+                catch (Exception e) { Report(e); }
             }
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && Live(mb)) Call(mb, "Update");
