@@ -61,6 +61,8 @@ public class FKEnemyBuild
 		if(Arc.MapGen.CheckTileset(SentPos - Size/2, Size, TS))
 		{
 			SetInitPos((int)SentPos.x, (int)SentPos.y);
+			// A crypt restored from a save comes with its graves, so it places none again.
+			if(Arc.DataCommand.Loading && FKType == "Crypt") { WorkPer = 0; }
 		}
 		else
 		{

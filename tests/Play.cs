@@ -28,3 +28,26 @@ public class Play
     public string Show() { return Run("show"); }
     public int Count(string name) { return int.Parse(Run("count " + name).Trim()); }
 }
+
+public static class PlayExtensions
+{
+    /// <summary>The folder DataCommand keeps saved games in, under the test's home.</summary>
+    public static string Saves(this Play play)
+    {
+        return Path.Combine(play.Home, "Library", "Application Support", "Keep", "Saves");
+    }
+
+    public static string SaveFile(this Play play, string name) { return Path.Combine(play.Saves(), name + "_sav.dat"); }
+
+    /// <summary>Menu lines of the screen, without the music, sounds and game texts.</summary>
+    public static string Menus(this Play play)
+    {
+        return string.Join("\n", play.Show().Split('\n').Where(l => l.StartsWith("menu") || l.StartsWith("  ")));
+    }
+
+    /// <summary>Starts the first scenario and places the keep in the middle of the map.</summary>
+    public static void StartFarmlands(this Play play)
+    {
+        play.Run("click New Game", "click Scenarios", "click Play", "at 128 128", "down 0", "up 0");
+    }
+}
