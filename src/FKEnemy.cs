@@ -160,17 +160,17 @@ public class FKEnemy
 		Vector2 TempDest = Dest;
 		Dest = GetClosest(SentDest);
 		
-		// The path is reset only when the rounded destination actually changes; a path request is
-		// made either way.
+		// The path is reset and asked for only when the rounded destination actually changes; asking
+		// again from the old start would undo the walk past the last waypoint.
 		if(TempDest != Dest)
 		{
 			Pathing.Path = null;
 			Waypoint = 0;
 			Pathing.Pos = Pos;
 			Pathing.Dest = Dest;
+			Pathing.FindPath = true;
 		}
 		
-		Pathing.FindPath = true;
 		// Reserves the destination tile so other troops choose different tiles.
 		Arc.MapGen.UpdateTroopset(Dest, Size, TS);
 	}

@@ -57,14 +57,21 @@ public static class SaveSetup
     /// <summary>Writes a saved game in DataCommand's format and loads it from the main menu: a fair way
     /// to set a match up. The sections follow the save file's order after the camera and the seed.</summary>
     public static void LoadMatch(this Play play, int seed, string resources, string buildings, string citizens = "",
-        string troops = "", string enemyBuildings = "", string enemies = "", int scenario = 2, int continued = 1, int difficulty = 2)
+        string troops = "", string enemyBuildings = "", string enemies = "", int scenario = 2, int continued = 1, int difficulty = 2,
+        string times = "10$200")
     {
         Directory.CreateDirectory(play.Saves());
         File.WriteAllText(play.SaveFile("setup"), "128/128/40$" + seed + "$$$" + resources + "$" + buildings + "$" + citizens + "$" + troops + "$"
-            + enemyBuildings + "$" + enemies + "$" + scenario + "$" + continued + "$1$10$200$" + difficulty + "\n");
+            + enemyBuildings + "$" + enemies + "$" + scenario + "$" + continued + "$1$" + times + "$" + difficulty + "\n");
         play.Run("click Load Game", "click setup", "click mLoadBtn");
     }
 
     public const string Keep = "127/127/Keep/Keep/0/0/0/0/";
+
+    /// <summary>A private field of one of the game's objects, such as a unit's health.</summary>
+    public static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
     public const int Hunt = -78988, Farmlands = -23189;
 }
