@@ -157,13 +157,14 @@ public class ArmyTests
     public void MinimapDrawsTheMapAndMovesTheCamera()
     {
         var play = new Play();
-        play.LoadMatch(Hunt, "50/50/10", Keep, troops: "Troop/180/128/");
+        play.LoadMatch(Hunt, "50/50/10", Keep, troops: "Troop/180/128/", enemyBuildings: "60/60/Crypt/");
         play.Run("wait 0.6");
         GameObject map = Engine.Objects.First(o => o.name == "MiniMap");
         Color[] pixels = ((Texture2D)map.GetComponent<MeshRenderer>().material.mainTexture).pixels;
         Color[] colours = Field<Color[]>(Arc.MiniMap, "MapColors");
         Assert.Equal(colours[7], pixels[64 * 128 + 90]);
         Assert.Equal(colours[8], pixels[64 * 128 + 64]);
+        Assert.Equal(colours[6] * 0.5f, pixels[30 * 128 + 30]);
         int x = 5, y = 5, height = Arc.MapGen.Heights[10, 10];
         Assert.Equal(colours[height] * 0.5f, pixels[y * 128 + x]);
 

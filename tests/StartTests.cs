@@ -12,5 +12,6 @@ public class StartTests
         Assert.DoesNotContain("mUGUILoadingMenu", screen);
         Assert.Contains("music \"Audio/Music/FK Theme (Menu)\"", screen);
         Assert.True(play.Count("Tree") > 0);
+        Assert.True(play.Count("Rock") > 0);
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, LeftShift, R }
+    public enum KeyCode { Escape, LeftShift }
 
     /// <summary>The player's mouse and keyboard as the host last set them; "down" and "up" last one frame.</summary>
     public static class Input
