@@ -97,6 +97,7 @@ public class SaveTests
         var play = new Play();
         Directory.CreateDirectory(play.Saves());
         File.WriteAllText(play.SaveFile("older"), "x\n");
+        System.Threading.Thread.Sleep(50);
         File.WriteAllText(play.SaveFile("newer"), "x\n");
         play.Run("click Load Game", "click older");
         Assert.Contains("row newer\n  row older (selected)", play.Menus());
