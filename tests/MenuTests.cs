@@ -54,6 +54,7 @@ public class MenuTests
         Assert.StartsWith("menu mUGUIArrowMenu", screen);
         Assert.Contains("gui Wood Resource Text in Wood Resource Display: 50", screen);
         Assert.Contains(": 30 troops", screen);
+        Assert.Equal(1, play.Count("Defense Build Sprite"));
         Assert.True(play.Count("Crypt") >= 4);
         play.Run("wait 8");
         Assert.Contains("music \"Audio/Music/FK Theme (Ambient)\"", play.Show());

@@ -100,7 +100,7 @@ public class SaveTests
         System.Threading.Thread.Sleep(50);
         File.WriteAllText(play.SaveFile("newer"), "x\n");
         play.Run("click Load Game", "click older");
-        Assert.Contains("row newer\n  row older (selected)", play.Menus());
+        Assert.Contains("row newer\n  row older (selected)\n  text mText: " + File.GetCreationTime(play.SaveFile("older")), play.Menus());
         play.Run("click Del");
         Assert.Contains("text mText: Do you want to delete older?", play.Menus());
         play.Run("click Cancel");
