@@ -72,8 +72,7 @@ public class UGUICameraMove : MonoBehaviour
 
     void OnRightDownEvent(GameObject go)
     {
-        // Right is -1 and left is +1 on the second axis.
-        Arc.CameraControl.SetAxis(0, -1);
+        Arc.CameraControl.SetAxis(0, 1);
     }
 
     void OnRightUpEvent(GameObject go)
@@ -83,7 +82,7 @@ public class UGUICameraMove : MonoBehaviour
 
     void OnLeftDownEvent(GameObject go)
     {
-        Arc.CameraControl.SetAxis(0, 1);
+        Arc.CameraControl.SetAxis(0, -1);
     }
 
     void OnLeftUpEvent(GameObject go)

@@ -24,9 +24,9 @@ public class CameraAudioTests
         Vector3 held = Camera();
         play.Run("wait 1");
         Assert.True(Vector3.Distance(held, Camera()) < 1);
-        play.Run("hold mLEFTBtn 0.5");
+        play.Run("hold mRIGHTBtn 0.5");
         Assert.True(Camera().x > held.x + 10);
-        play.Run("hold mRIGHTBtn 1", "hold mDOWNBtn 0.5");
+        play.Run("hold mLEFTBtn 1", "hold mDOWNBtn 0.5");
         Assert.True(Camera().x < held.x - 10);
         Assert.True(Camera().y < held.y - 10);
         play.Run("hold mBIGBtn 1");
