@@ -45,11 +45,11 @@ public class Arrow : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// ArrowTime keeps counting while paused, so on resume the Lerp jumps ahead by the paused time.
+	/// ArrowTime counts only while the game runs, so a paused arrow resumes where it stopped.
 	/// </summary>
 	public void Update()
 	{
-		ArrowTime += Time.deltaTime;
+		if(!Arc.GameCommand.Paused) { ArrowTime += Time.deltaTime; }
 
 		if(!Arc.GameCommand.Paused)
 		{

@@ -177,7 +177,7 @@ public class AudioCommand : MonoBehaviour {
         {
             case "Menu": if (Transition == false) { LoadMusic(MenuMusic); } else { LoadedClip = "Menu"; }
                 break;
-            case "Ambient": AmbientTimer = 0; if (PrimaryMusic.clip != AmbientMusic) { if (Transition == false) { LoadMusic(AmbientMusic); } else { LoadedClip = "Ambient"; } }
+            case "Ambient": AmbientTimer = 0; if (PrimaryMusic.clip != AmbientMusic) { if (Transition == false) { LoadMusic(AmbientMusic); } else { LoadedClip = "Ambient"; } } else if (Transition == false) { PrimaryVolume = 1f; }
                 break;
             case "Battle": BattleTimer = 0; if (PrimaryMusic.clip != BattleMusic) { if (Transition == false) { LoadMusic(BattleMusic); } else { LoadedClip = "Battle"; } }
                 break;

@@ -164,7 +164,7 @@ public class BuildCommand : MonoBehaviour
 						
 						// Shifts later entries down one slot to close the gap, renumbering
 						// BuildIndex so each building still knows its slot.
-						for (; i < BuildCount; i++) {
+						for (; i < BuildCount - 1; i++) {
 								if (Buildings[i + 1] != null) {
 										Buildings [i] = Buildings [i + 1];								
 										
@@ -310,10 +310,11 @@ public static class BuildReferences
 												}
 												
 												SentCitizen.ActionObj = Enm;
+												// With no free tree the citizen starts over from its
+												// work and looks again.
+												if (Enm == null) { SentCitizen.WorkTarget = 0; SentCitizen.WorkStage = 0; break; }
 			
-												// Reserves the tree so other woodcutters skip it. If
-												// no free tree exists, Enm stays null and this line
-												// throws.
+												// Reserves the tree so other woodcutters skip it.
 												SentCitizen.ActionObj.Worker = true;
 			
 												SentCitizen.Dest = SentCitizen.GetClosest(Enm.Pos);
@@ -379,6 +380,7 @@ public static class BuildReferences
 												}
 						
 												SentCitizen.ActionObj = Enm;
+												if (Enm == null) { SentCitizen.WorkTarget = 0; SentCitizen.WorkStage = 0; break; }
 					
 												SentCitizen.ActionObj.Worker = true;
 					

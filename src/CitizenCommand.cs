@@ -110,8 +110,8 @@ public class CitizenCommand : MonoBehaviour
 
   public void AddJob(FKBuild SentWork)
   {
-    // Insert new Job
-    Jobs[CurrentJobs++] = SentWork;
+    // Insert new Job; a full list takes no more, as BuildCommand.Add does.
+    if (CurrentJobs < Jobs.Length) Jobs[CurrentJobs++] = SentWork;
   }
 
   //--------------------------------------//

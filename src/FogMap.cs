@@ -39,12 +39,21 @@ public class FogMap : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only cancels the repeating refresh and destroys the chunks; the GetFog coroutine keeps
-	/// running, and UpdateVisibility does nothing while FogParent is gone.
+	/// Stops the repeating refresh and the GetFog coroutine, which the next Init starts again, and
+	/// destroys the chunks with their own meshes and material copies.
 	/// </summary>
 	public void Reset()
 	{
 		base.CancelInvoke();
+		base.StopAllCoroutines();
+		if (this.FogParent)
+		{
+			for (int i = 0; i < this.FogChunks.Length; i++)
+			{
+				UnityEngine.Object.Destroy(this.FogMeshes[i]);
+				UnityEngine.Object.Destroy(this.FogChunks[i].GetComponent<MeshRenderer>().material);
+			}
+		}
 		UnityEngine.Object.Destroy(this.FogParent);
 	}
 

@@ -32,6 +32,12 @@ public class MapGen : MonoBehaviour
 			this.TreeCount = 0;
 			this.Rocks = null;
 			this.RockCount = 0;
+			// The chunks' own meshes and material copies are not freed with their objects.
+			for (int i = 0; i < this.Terra.Length; i++)
+			{
+				UnityEngine.Object.Destroy(this.Terra[i].GetComponent<MeshFilter>().mesh);
+				UnityEngine.Object.Destroy(this.Terra[i].GetComponent<MeshRenderer>().material);
+			}
 			UnityEngine.Object.Destroy(this.MapParent);
 		}
 	}
@@ -272,12 +278,14 @@ public class MapGen : MonoBehaviour
 	/// <summary>
 	/// Lair placement on height-4 free tiles. The odds start at 1 in 20000 and grow by one step
 	/// with each failed tile, then reset after a placement. It recurses until at least twice the
-	/// difficulty exist, so a map with too few free height-4 tiles would keep recursing.
+	/// difficulty exist, and stops after a pass that places none, as on a map with too few free
+	/// height-4 tiles or a full building list.
 	/// </summary>
 	public void CreateEnemy()
 	{
 		if (Arc.ScenarioStructure.SpawnEnemy)
 		{
+			int placedBefore = Arc.EnemyBuildCommand.BuildCount;
 			int num = 20000;
 			for (int i = 0; i < this.mapHeight / this.chunkSize; i++)
 			{
@@ -308,7 +316,7 @@ public class MapGen : MonoBehaviour
 					}
 				}
 			}
-			if (Arc.EnemyBuildCommand.BuildCount < Arc.GameCommand.Difficulty * 2)
+			if (Arc.EnemyBuildCommand.BuildCount < Arc.GameCommand.Difficulty * 2 && Arc.EnemyBuildCommand.BuildCount > placedBefore)
 			{
 				this.CreateEnemy();
 			}

@@ -704,6 +704,7 @@ public class MenuStructure:MonoBehaviour
 
 		case "SaveFile":
 		{
+			bool HadFocus = InputFocus;
 			InputFocus = false;
 			if(CurrentButton)
 			{
@@ -716,9 +717,9 @@ public class MenuStructure:MonoBehaviour
 			Arc.DataCommand.CurrentSave = CurrentButton.SaveFile;
 			if(SaveLoadInput)
 			{
-				// The name field loses its tint as well. Its text is replaced by the picked file
-				// name, so saving overwrites that file.
-				SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color /= 0.8f;
+				// The name field loses its tint as well if it had it. Its text is replaced by the
+				// picked file name, so saving overwrites that file.
+				if(HadFocus) { SaveLoadInput.transform.parent.GetComponent<MenuButton>().SprRend.material.color /= 0.8f; }
 				SaveLoadInput.text = CurrentButton.SaveFile;
 			}
 			if(SaveInfoDescription)
@@ -808,13 +809,14 @@ public class MenuStructure:MonoBehaviour
 			Arc.GameCommand.ChangeState(GameState.Skirmish);
 		}
 			break;
+		case "Next":
 		case "Next Mission":
 		{
 			// Read before ChangeState in case returning to the menu alters the selection. 0 is
-			// skirmish and has no next mission.
+			// skirmish and the last scenario is the end, so neither has a next mission.
 			int ScenAffected = Arc.ScenarioStructure.ScenarioSelected;
 			Arc.GameCommand.ChangeState(GameState.MainMenu);
-			if(ScenAffected < Arc.ScenarioStructure.ScenarioCount && ScenAffected != 0)
+			if(ScenAffected < Arc.ScenarioStructure.ScenarioCount - 1 && ScenAffected != 0)
 			{
 				// The scenario screen is rebuilt first so ScenDescription points at the new panel
 				// before the next scenario's text is written.

@@ -147,8 +147,9 @@ public class MiniMap : MonoBehaviour
                 int MinX = (int)Mathf.Max((x * MapRatio) - MapRatio / 2, 0);
                 int MaxY = (int)Mathf.Min(MinY + (MapRatio / 2), Arc.MapGen.mapHeight);
                 int MaxX = (int)Mathf.Min(MinX + (MapRatio / 2), Arc.MapGen.mapWidth);
-                // WorldColor ranks the overlays found so far, from 4 (highest) down to 1, so a
-                // higher-ranked find is never replaced by a lower one.
+                // WorldColor ranks the overlays found so far, from 5 (a visible enemy, which ends
+                // the scan and is never darkened) down to 1, so a higher-ranked find is never
+                // replaced by a lower one.
                 for (int y1 = MinY; y1 <= MaxY && WorldColor != 5; y1++)
                 {
                     for (int x1 = MinX; x1 <= MaxX && WorldColor != 5; x1++)
@@ -157,7 +158,7 @@ public class MiniMap : MonoBehaviour
                         // visible.
                         if (Arc.MapGen.Troopset[x1, y1] == 9 && WorldColor < 5 && Arc.FogMap.Visibility[x1, y1] == 1)
                         {
-                            WorldColor = 4;
+                            WorldColor = 5;
                             color = MapColors[5];
                         }
                         else if (Arc.MapGen.Tileset[x1, y1] == 5 && WorldColor < 4)

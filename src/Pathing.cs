@@ -123,6 +123,8 @@ public class Pathing {
                 if (LoopCheck == Dest) {
                     //create node for destination
                     NewNode(LoopCheck, Dest, Nodes[BestIndex]);
+                    // The path is traced back from the new destination node.
+                    BestIndex = NodeCount - 1;
                     CheckedNode = true;
                     FoundPath = true;
                     break;

@@ -101,9 +101,9 @@ public class UGUISaveGameMenu : MonoBehaviour {
 			//添加新创建的
 			FileInfo[] files = Arc.DataCommand.LoadSaveFiles();
 			
-			
-			// With no save files the list ends empty, and the previous selection and time text are
-			// kept.
+			// The selection and time text are cleared, so with no save files nothing is selected.
+			strSelectedFileName = null;
+			mText.text = "";
 			foreach( FileInfo file in files )
 			{
 				iCount++;
@@ -208,7 +208,8 @@ public class UGUISaveGameMenu : MonoBehaviour {
 		void OnLoadBtnEvent()
 		{
 			
-			if( "HOME".Equals( mFromStr ) || "RESUME_LOAD".Equals( mFromStr ))
+			// In load modes nothing happens until a file is selected.
+			if( ( "HOME".Equals( mFromStr ) || "RESUME_LOAD".Equals( mFromStr ) ) && strSelectedFileName != null )
 			{
 				// In load modes the game is switched to play and unpaused before the file is read.
 				// CurrentSave is set first because it is what LoadFromFile is passed.

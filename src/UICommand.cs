@@ -344,14 +344,16 @@ public class UICommand : MonoBehaviour
                                     if (BuildBar.CurrentBuild) Arc.BuildCommand.Add(BuildBar.CurrentBuild.SelectedChild.GetComponent<BuildButton>().BBType, BuildBar.CurrentBuild.BBType, BuildBar.CurrentBuild.SelectedChild.GetComponent<BuildButton>().BuildCosts);
                                 }
 
-                                // This runs after the blueprint reference was cleared, so it acts
-                                // on whatever Add left current rather than on the building just
-                                // placed.
-                                Arc.BuildCommand.RemoveBlueprint();
-
-                                if (BuildBar.CurrentBuild && BuildBar.CurrentBuild.SelectedChild)
+                                // The selection is cleared only when no new blueprint could be
+                                // queued, so the queued one stays under the cursor.
+                                if (Arc.BuildCommand.CurrentBlueprint == null)
                                 {
-                                    BuildBar.CurrentBuild.SelectedChild.GetComponent<BuildButton>().DeselectBuilding();
+                                    Arc.BuildCommand.RemoveBlueprint();
+
+                                    if (BuildBar.CurrentBuild && BuildBar.CurrentBuild.SelectedChild)
+                                    {
+                                        BuildBar.CurrentBuild.SelectedChild.GetComponent<BuildButton>().DeselectBuilding();
+                                    }
                                 }
                             }
                         }

@@ -97,6 +97,8 @@ public class CameraAudioTests
         Assert.InRange(Volume(screen, "FK Theme (Ambient)"), 0.4f, 0.5f);
         play.Run("wait 30");
         Assert.True(Volume(play.Show(), "FK Theme (Ambient)") < 0.05f);
+        play.Run("key Escape", "click Save Game", "type mInputField calm", "click Save", "click Back", "click Load Game", "click calm", "click mLoadBtn", "wait 7");
+        Assert.InRange(Volume(play.Show(), "FK Theme (Ambient)"), 0.4f, 0.5f);
     }
 
     [Fact]

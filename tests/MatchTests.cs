@@ -54,10 +54,13 @@ public class MatchTests
         Assert.Equal(2, Placed());
         Assert.Equal("40/50/10", Resources(play));
         Assert.Contains("gui Wood Resource Text in Wood Resource Display: 40", play.Show());
+        play.Run("at 142 128", "down 0", "up 0");
+        Assert.Equal(3, Placed());
+        Assert.Equal("Woodcutter", Arc.BuildCommand.CurrentBlueprint.FKType);
 
-        play.Run("over Defense Build Sprite", "down 0", "up 0", "over Baracks Build Sprite", "down 0", "up 0", "at 140 128", "down 0", "up 0");
-        Assert.Equal(2, Placed());
-        Assert.Equal("40/50/10", Resources(play));
+        play.Run("over Defense Build Sprite", "down 0", "up 0", "over Baracks Build Sprite", "down 0", "up 0", "at 150 128", "down 0", "up 0");
+        Assert.Equal(3, Placed());
+        Assert.Equal("30/50/10", Resources(play));
         play.Run("down 1", "up 1");
         Assert.Null(Arc.BuildCommand.CurrentBlueprint);
         Assert.Equal(Arc.BuildCommand.BuildCount, Placed());
@@ -89,7 +92,7 @@ public class MatchTests
     public void BuildingWindowDismantlesAndTrainsOneTroopAClick()
     {
         var play = new Play();
-        play.LoadMatch(Hunt, "100/100/100", Keep + "133/127/Baracks/Defense/50/0/20/0/");
+        play.LoadMatch(Hunt, "100/100/100", Keep + "120/127/Woodcutter/Labour/10/0/0/1/133/127/Baracks/Defense/50/0/20/0/140/127/Woodcutter/Labour/10/0/0/1/");
         play.Run("at 133 127", "down 0", "up 0", "over Build Troop Sub", "down 0", "up 0");
         Assert.Equal("Troop", Arc.TroopCommand.Troops.Single(t => t != null).FKType);
         Assert.Equal("100/95/99", Resources(play));
@@ -100,6 +103,9 @@ public class MatchTests
         Assert.Equal("136/87/114", Resources(play));
         Assert.Equal(0, play.Count("Baracks"));
         Assert.Equal(0, Arc.MapGen.Tileset[133, 127]);
+        play.Run("at 120 127", "down 0", "up 0", "over Dismantle Sub", "down 0", "up 0");
+        Assert.Equal(new[] { 0, 1 }, Arc.BuildCommand.Buildings.Take(Arc.BuildCommand.BuildCount).Select(b => b.BuildIndex));
+        Assert.Equal(new FKBuild[] { null, null }, Arc.BuildCommand.Buildings.Skip(2).Take(2));
     }
 
     [Fact]
@@ -122,8 +128,24 @@ public class MatchTests
 
         FKBuild woodcutters = Arc.BuildCommand.Buildings[1];
         FKCitizen woodcutter = Arc.CitizenCommand.Citizens.First(c => c.Work == woodcutters);
-        play.Run("at 133 127", "down 0", "up 0", "over Dismantle Sub", "down 0", "up 0", "wait 15");
+        play.Run("down 1", "up 1", "at 133 127", "down 0", "up 0", "over Dismantle Sub", "down 0", "up 0", "wait 15");
         Assert.NotSame(woodcutters, woodcutter.Work);
+    }
+
+    [Fact]
+    public void CuttersFindingEveryTreeAndRockTakenLookAgainUntilOneIsFree()
+    {
+        var play = new Play();
+        play.LoadMatch(Farmlands, "500/500/500", Keep + "133/127/Woodcutter/Labour/10/0/0/1/123/127/Stonecutter/Labour/20/0/0/2/");
+        FKObj[] trees = Arc.MapGen.Trees.Take(Arc.MapGen.TreeCount).ToArray(), rocks = Arc.MapGen.Rocks.Take(Arc.MapGen.RockCount).ToArray();
+        foreach (FKObj taken in trees.Concat(rocks)) taken.Worker = true;
+        play.Run("over Labour Build Sprite", "down 0", "up 0", "over House Build Sprite", "down 0", "up 0", "at 127 121", "down 0", "up 0", "down 1", "up 1", "wait 10");
+        Assert.Equal("480/470/500", Resources(play));
+        trees.Where(t => t.GameObj).OrderBy(t => Vector2.Distance(t.Pos, new Vector2(133, 127))).First().Worker = false;
+        rocks.Where(r => r.GameObj).OrderBy(r => Vector2.Distance(r.Pos, new Vector2(123, 127))).First().Worker = false;
+        play.Run("wait 40");
+        Assert.True(Arc.DataCommand.GameResources[0] > 480, Resources(play));
+        Assert.True(Arc.DataCommand.GameResources[2] > 500, Resources(play));
     }
 
     [Fact]

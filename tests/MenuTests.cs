@@ -15,6 +15,9 @@ public class MenuTests
         Assert.Contains("menu mUGUISaveGameMenu", load);
         Assert.Contains("button mLoadBtn: Load", load);
         Assert.DoesNotContain("input mInputField", load);
+        play.Run("click mLoadBtn");
+        Assert.Equal(GameState.MainMenu, Arc.GameCommand.CurrentState);
+        Assert.Contains("menu mUGUISaveGameMenu", play.Menus());
         play.Run("click Back", "click Options");
         Assert.StartsWith("menu mUGUIOptionsMenu", play.Menus());
         play.Run("click Back");

@@ -25,6 +25,9 @@ public class RuleTests
         Assert.Equal(new Vector2(100, 110), pathing.Path[0].Pos);
         Assert.All(pathing.Path, n => Assert.Equal(0, Arc.MapGen.Tileset[(int)n.Pos.x, (int)n.Pos.y]));
         Assert.Contains(pathing.Path, n => n.Pos.y < 95 || n.Pos.y > 125);
+        var straight = new Pathing { Pos = new Vector2(100, 100), Dest = new Vector2(105, 100) };
+        Assert.True(straight.CreatePath(7));
+        Assert.Equal(new[] { straight.Pos, straight.Dest }, straight.Path.Select(n => n.Pos));
 
         Field(true);
         Assert.False(pathing.CreatePath(7));

@@ -111,5 +111,9 @@ public class SaveTests
         Assert.Contains("row newer (selected)", menus);
         Assert.DoesNotContain("older", menus);
         Assert.DoesNotContain("mUGUIComfirmMenu", menus);
+
+        play.Run("click Del", "click Del", "click mLoadBtn");
+        Assert.Equal(GameState.MainMenu, Arc.GameCommand.CurrentState);
+        Assert.DoesNotContain("newer", play.Menus());
     }
 }
