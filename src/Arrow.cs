@@ -49,10 +49,10 @@ public class Arrow : MonoBehaviour {
 	/// </summary>
 	public void Update()
 	{
-		if(!Arc.GameCommand.Paused) { ArrowTime += Time.deltaTime; }
-
 		if(!Arc.GameCommand.Paused)
 		{
+			ArrowTime += Time.deltaTime;
+
 			if(EnemyT != null && EnemyT.GameObj != null)
 			{
 				// Flight speed is 20 units per second: Lerp reaches the target when ArrowTime
