@@ -265,6 +265,7 @@ public class DataCommand : MonoBehaviour
 
 		//buildcommand
 		for(i = 0; i < Arc.BuildCommand.BuildCount; i++) {
+			if(!Arc.BuildCommand.Buildings[i].Placed) { continue; }
 			// Eight fields per building: x, y, type, category and four build costs.
 			fileContents += Arc.BuildCommand.Buildings[i].Pos.x + "/" + Arc.BuildCommand.Buildings[i].Pos.y + "/";
 			fileContents += Arc.BuildCommand.Buildings[i].FKType + "/" + Arc.BuildCommand.Buildings[i].FKCategory + "/";

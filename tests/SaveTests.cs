@@ -62,6 +62,8 @@ public class SaveTests
         Assert.Equal(200, Arc.EnemyCommand.AttackTimePeriod);
         Assert.Contains("menu mUGUIArrowMenu", play.Menus());
 
+        play.Run("over Labour Build Sprite", "down 0", "up 0", "over Woodcutter Build Sprite", "down 0", "up 0");
+        Assert.False(Arc.BuildCommand.CurrentBlueprint.Placed);
         play.Run("key Escape", "click Save Game", "type mInputField again", "click Save");
         string[] again = File.ReadAllText(play.SaveFile("again")).Trim().Split('$');
         string[] before = saved.Split('$');
