@@ -80,14 +80,14 @@ public class FogMap : MonoBehaviour
 				{
 					// Sight is centred on the building's middle, e.g. Pos (10,10) with Size (3,2)
 					// gives centre (11.5, 11).
-					Vector2 vector = new Vector2(Arc.BuildCommand.Buildings[i].Pos.x + Arc.BuildCommand.Buildings[i].Size.x / 2f, Arc.BuildCommand.Buildings[i].Pos.y + Arc.BuildCommand.Buildings[i].Size.y / 2f);
+					Vector2 Centre = new Vector2(Arc.BuildCommand.Buildings[i].Pos.x + Arc.BuildCommand.Buildings[i].Size.x / 2f, Arc.BuildCommand.Buildings[i].Pos.y + Arc.BuildCommand.Buildings[i].Size.y / 2f);
 					// The square loop bounds are filtered to a circle below; ValidPos keeps
 					// out-of-map tiles from indexing Visibility.
-					for (int j = (int)(vector.y - (float)this.BuildingRange); j < vector.y + (float)this.BuildingRange + 1f; j++)
+					for (int j = (int)(Centre.y - this.BuildingRange); j < Centre.y + this.BuildingRange + 1f; j++)
 					{
-						for (int k = (int)(vector.x - (float)this.BuildingRange); k < vector.x + (float)this.BuildingRange + 1f; k++)
+						for (int k = (int)(Centre.x - this.BuildingRange); k < Centre.x + this.BuildingRange + 1f; k++)
 						{
-							if (new Vector2((float)k - vector.x, (float)j - vector.y).magnitude < (float)this.BuildingRange && Arc.MapGen.ValidPos(new Vector2((float)k, (float)j)))
+							if (new Vector2(k - Centre.x, j - Centre.y).magnitude < this.BuildingRange && Arc.MapGen.ValidPos(new Vector2(k, j)))
 							{
 								this.Visibility[k, j] = 3;
 							}
@@ -95,26 +95,26 @@ public class FogMap : MonoBehaviour
 					}
 				}
 			}
-			for (int l = 0; l < Arc.TroopCommand.CurrentArmy; l++)
+			for (int i = 0; i < Arc.TroopCommand.CurrentArmy; i++)
 			{
 				// Archers see three times as far. UnitRange is changed in place and must be
 				// divided back below, so any early exit between the two steps would leave it
 				// enlarged.
-				if (Arc.TroopCommand.Troops[l].FKType == "Archer")
+				if (Arc.TroopCommand.Troops[i].FKType == "Archer")
 				{
 					this.UnitRange *= 3;
 				}
-				for (int m = (int)(Arc.TroopCommand.Troops[l].Pos.y - (float)this.UnitRange); m < Arc.TroopCommand.Troops[l].Pos.y + (float)this.UnitRange + 1f; m++)
+				for (int j = (int)(Arc.TroopCommand.Troops[i].Pos.y - this.UnitRange); j < Arc.TroopCommand.Troops[i].Pos.y + this.UnitRange + 1f; j++)
 				{
-					for (int n = (int)(Arc.TroopCommand.Troops[l].Pos.x - (float)this.UnitRange); n < Arc.TroopCommand.Troops[l].Pos.x + (float)this.UnitRange + 1f; n++)
+					for (int k = (int)(Arc.TroopCommand.Troops[i].Pos.x - this.UnitRange); k < Arc.TroopCommand.Troops[i].Pos.x + this.UnitRange + 1f; k++)
 					{
-						if (new Vector2((float)n - Arc.TroopCommand.Troops[l].Pos.x, (float)m - Arc.TroopCommand.Troops[l].Pos.y).magnitude < (float)this.UnitRange && Arc.MapGen.ValidPos(new Vector2((float)n, (float)m)))
+						if (new Vector2(k - Arc.TroopCommand.Troops[i].Pos.x, j - Arc.TroopCommand.Troops[i].Pos.y).magnitude < this.UnitRange && Arc.MapGen.ValidPos(new Vector2(k, j)))
 						{
-							this.Visibility[n, m] = 3;
+							this.Visibility[k, j] = 3;
 						}
 					}
 				}
-				if (Arc.TroopCommand.Troops[l].FKType == "Archer")
+				if (Arc.TroopCommand.Troops[i].FKType == "Archer")
 				{
 					this.UnitRange /= 3;
 				}
@@ -122,11 +122,11 @@ public class FogMap : MonoBehaviour
 			// Citizens use the same UnitRange as ordinary troops.
 			for (int i = 0; i < Arc.CitizenCommand.CurrentPopulation; i++)
 			{
-				for (int j = (int)(Arc.CitizenCommand.Citizens[i].Pos.y - (float)this.UnitRange); j < Arc.CitizenCommand.Citizens[i].Pos.y + (float)this.UnitRange + 1f; j++)
+				for (int j = (int)(Arc.CitizenCommand.Citizens[i].Pos.y - this.UnitRange); j < Arc.CitizenCommand.Citizens[i].Pos.y + this.UnitRange + 1f; j++)
 				{
-					for (int k = (int)(Arc.CitizenCommand.Citizens[i].Pos.x - (float)this.UnitRange); k < Arc.CitizenCommand.Citizens[i].Pos.x + (float)this.UnitRange + 1f; k++)
+					for (int k = (int)(Arc.CitizenCommand.Citizens[i].Pos.x - this.UnitRange); k < Arc.CitizenCommand.Citizens[i].Pos.x + this.UnitRange + 1f; k++)
 					{
-						if (new Vector2((float)k - Arc.CitizenCommand.Citizens[i].Pos.x, (float)j - Arc.CitizenCommand.Citizens[i].Pos.y).magnitude < (float)this.UnitRange && Arc.MapGen.ValidPos(new Vector2((float)k, (float)j)))
+						if (new Vector2(k - Arc.CitizenCommand.Citizens[i].Pos.x, j - Arc.CitizenCommand.Citizens[i].Pos.y).magnitude < this.UnitRange && Arc.MapGen.ValidPos(new Vector2(k, j)))
 						{
 							this.Visibility[k, j] = 3;
 						}
@@ -148,32 +148,32 @@ public class FogMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.mapWidth / this.chunkSize; j++)
 			{
-				int num = j * this.chunkSize;
-				int num2 = i * this.chunkSize;
-				bool flag = false;
-				for (int k = 0; k < 2; k++)
+				int StartX = j * this.chunkSize;
+				int StartY = i * this.chunkSize;
+				bool Rebuilt = false;
+				for (int Pass = 0; Pass < 2; Pass++)
 				{
-					for (int l = num2; l < num2 + this.chunkSize; l++)
+					for (int y = StartY; y < StartY + this.chunkSize; y++)
 					{
-						// Once a chunk is rebuilt, flag stops both passes for that chunk. Pass 0
-						// has always finished by then because flag is only set in pass 1.
-						if (flag)
+						// Once a chunk is rebuilt, Rebuilt stops both passes for that chunk. Pass 0
+						// has always finished by then because Rebuilt is only set in pass 1.
+						if (Rebuilt)
 						{
 							break;
 						}
-						for (int m = num; m < num + this.chunkSize; m++)
+						for (int x = StartX; x < StartX + this.chunkSize; x++)
 						{
-							if (flag)
+							if (Rebuilt)
 							{
 								break;
 							}
-							if (k == 0 && this.Visibility[m, l] != 3 && this.Visibility[m, l] == 1)
+							if (Pass == 0 && this.Visibility[x, y] != 3 && this.Visibility[x, y] == 1)
 							{
-								this.Visibility[m, l] = 2;
+								this.Visibility[x, y] = 2;
 							}
-							if (k == 1 && (this.Visibility[m, l] == 2 || this.Visibility[m, l] == 3))
+							if (Pass == 1 && (this.Visibility[x, y] == 2 || this.Visibility[x, y] == 3))
 							{
-								flag = true;
+								Rebuilt = true;
 								this.UpdateFogChunk(j, i);
 							}
 						}
@@ -187,15 +187,15 @@ public class FogMap : MonoBehaviour
 	/// Settles 2 to 0 and 3 to 1, then picks the clear half of the fog texture for 1 and the fog
 	/// half for 0. Tiles seen after this call stay at 3 until the next refresh.
 	/// </summary>
-	public void UpdateFogChunk(int Sid, int Hid)
+	public void UpdateFogChunk(int ChunkX, int ChunkY)
 	{
-		int num = Sid * this.chunkSize;
-		int num2 = Hid * this.chunkSize;
-		Vector2[] array = new Vector2[4 * this.chunkSize * this.chunkSize];
-		int num3 = 0;
-		for (int i = num2; i < num2 + this.chunkSize; i++)
+		int StartX = ChunkX * this.chunkSize;
+		int StartY = ChunkY * this.chunkSize;
+		Vector2[] UVs = new Vector2[4 * this.chunkSize * this.chunkSize];
+		int Vertex = 0;
+		for (int i = StartY; i < StartY + this.chunkSize; i++)
 		{
-			for (int j = num; j < num + this.chunkSize; j++)
+			for (int j = StartX; j < StartX + this.chunkSize; j++)
 			{
 				if (this.Visibility[j, i] == 2)
 				{
@@ -205,18 +205,18 @@ public class FogMap : MonoBehaviour
 				{
 					this.Visibility[j, i] = 1;
 				}
-				Vector4 vector = this.FogUVs[(this.Visibility[j, i] == 3 || this.Visibility[j, i] == 1) ? 1 : 0];
+				Vector4 Coords = this.FogUVs[(this.Visibility[j, i] == 3 || this.Visibility[j, i] == 1) ? 1 : 0];
 				// Inset by one atlas pixel to keep the neighbouring half of the texture from
 				// bleeding in at the edges.
-				array[num3] = new Vector2(vector.x + Arc.AtlasCommand.uvPixelSize, vector.y + Arc.AtlasCommand.uvPixelSize);
-				array[num3 + 1] = new Vector2(vector.z - Arc.AtlasCommand.uvPixelSize, vector.y + Arc.AtlasCommand.uvPixelSize);
-				array[num3 + 2] = new Vector2(vector.x + Arc.AtlasCommand.uvPixelSize, vector.w - Arc.AtlasCommand.uvPixelSize);
-				array[num3 + 3] = new Vector2(vector.z - Arc.AtlasCommand.uvPixelSize, vector.w - Arc.AtlasCommand.uvPixelSize);
-				num3 += 4;
+				UVs[Vertex] = new Vector2(Coords.x + Arc.AtlasCommand.uvPixelSize, Coords.y + Arc.AtlasCommand.uvPixelSize);
+				UVs[Vertex + 1] = new Vector2(Coords.z - Arc.AtlasCommand.uvPixelSize, Coords.y + Arc.AtlasCommand.uvPixelSize);
+				UVs[Vertex + 2] = new Vector2(Coords.x + Arc.AtlasCommand.uvPixelSize, Coords.w - Arc.AtlasCommand.uvPixelSize);
+				UVs[Vertex + 3] = new Vector2(Coords.z - Arc.AtlasCommand.uvPixelSize, Coords.w - Arc.AtlasCommand.uvPixelSize);
+				Vertex += 4;
 			}
 		}
-		// Chunk index is row-major: Sid + Hid * chunks per row, matching CreateMesh.
-		this.FogMeshes[Sid + Hid * (this.mapWidth / this.chunkSize)].uv = array;
+		// Chunk index is row-major: ChunkX + ChunkY * chunks per row, matching CreateMesh.
+		this.FogMeshes[ChunkX + ChunkY * (this.mapWidth / this.chunkSize)].uv = UVs;
 	}
 
 	/// <summary>
@@ -231,46 +231,46 @@ public class FogMap : MonoBehaviour
 		{
 			for (int j = 0; j < this.mapWidth / this.chunkSize; j++)
 			{
-				int num = j * this.chunkSize;
-				int num2 = i * this.chunkSize;
-				GameObject gameObject = new GameObject("FogChunk" + (j + 1 + i * (this.mapWidth / this.chunkSize)).ToString());
-				gameObject.AddComponent<MeshFilter>();
-				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)] = gameObject.GetComponent<MeshFilter>().mesh;
-				MeshRenderer meshRenderer = gameObject.AddComponent<MeshRenderer>();
+				int StartX = j * this.chunkSize;
+				int StartY = i * this.chunkSize;
+				GameObject Chunk = new GameObject("FogChunk" + (j + 1 + i * (this.mapWidth / this.chunkSize)).ToString());
+				Chunk.AddComponent<MeshFilter>();
+				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)] = Chunk.GetComponent<MeshFilter>().mesh;
+				MeshRenderer meshRenderer = Chunk.AddComponent<MeshRenderer>();
 				meshRenderer.reflectionProbeUsage = ReflectionProbeUsage.Off;
 				meshRenderer.shadowCastingMode = ShadowCastingMode.Off;
 				meshRenderer.receiveShadows = false;
 				meshRenderer.useLightProbes = false;
-				meshRenderer.material = UnityEngine.Object.Instantiate<Material>(Resources.Load<Material>("Materials/FogMat"));
+				meshRenderer.material = UnityEngine.Object.Instantiate(Resources.Load<Material>("Materials/FogMat"));
 				meshRenderer.material.SetTexture("_MainTex", this.FogTexture);
-				Vector3[] array = new Vector3[4 * this.chunkSize * this.chunkSize];
-				int[] array2 = new int[6 * this.chunkSize * this.chunkSize];
-				int num3 = 0;
-				int num4 = 0;
-				for (int k = num2; k < num2 + this.chunkSize; k++)
+				Vector3[] Vertices = new Vector3[4 * this.chunkSize * this.chunkSize];
+				int[] Triangles = new int[6 * this.chunkSize * this.chunkSize];
+				int Vertex = 0;
+				int Triangle = 0;
+				for (int k = StartY; k < StartY + this.chunkSize; k++)
 				{
-					for (int l = num; l < num + this.chunkSize; l++)
+					for (int l = StartX; l < StartX + this.chunkSize; l++)
 					{
-						array[num3] = new Vector3((float)l, (float)k, 0f);
-						array[num3 + 1] = new Vector3((float)(l + 1), (float)k, 0f);
-						array[num3 + 2] = new Vector3((float)l, (float)(k + 1), 0f);
-						array[num3 + 3] = new Vector3((float)(l + 1), (float)(k + 1), 0f);
+						Vertices[Vertex] = new Vector3(l, k, 0f);
+						Vertices[Vertex + 1] = new Vector3(l + 1, k, 0f);
+						Vertices[Vertex + 2] = new Vector3(l, k + 1, 0f);
+						Vertices[Vertex + 3] = new Vector3(l + 1, k + 1, 0f);
 						// Two triangles per quad (0,2,1) and (2,3,1), wound to face the camera;
 						// the UV order in UpdateFogChunk relies on this vertex layout.
-						array2[num4] = num3;
-						array2[num4 + 1] = 2 + num3;
-						array2[num4 + 2] = 1 + num3;
-						array2[num4 + 3] = 2 + num3;
-						array2[num4 + 4] = 3 + num3;
-						array2[num4 + 5] = 1 + num3;
-						num3 += 4;
-						num4 += 6;
+						Triangles[Triangle] = Vertex;
+						Triangles[Triangle + 1] = 2 + Vertex;
+						Triangles[Triangle + 2] = 1 + Vertex;
+						Triangles[Triangle + 3] = 2 + Vertex;
+						Triangles[Triangle + 4] = 3 + Vertex;
+						Triangles[Triangle + 5] = 1 + Vertex;
+						Vertex += 4;
+						Triangle += 6;
 					}
 				}
-				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)].vertices = array;
-				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)].triangles = array2;
+				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)].vertices = Vertices;
+				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)].triangles = Triangles;
 				this.FogMeshes[j + i * (this.mapWidth / this.chunkSize)].RecalculateBounds();
-				this.FogChunks[j + i * (this.mapWidth / this.chunkSize)] = gameObject;
+				this.FogChunks[j + i * (this.mapWidth / this.chunkSize)] = Chunk;
 			}
 		}
 	}
