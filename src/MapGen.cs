@@ -85,7 +85,7 @@ public class MapGen : MonoBehaviour
 		{
 			// With no custom or scenario seed, the seed is TickCount minus its rounded multiple of
 			// 100000, roughly ±50000. Integer division happens before the rounding.
-			this.mapSeed = Environment.TickCount - (int)(Mathf.Round((float)(Environment.TickCount / 100000)) * 100000f);
+			this.mapSeed = Environment.TickCount - (int)(Mathf.Round(Environment.TickCount / 100000) * 100000f);
 		}
 		else if (!this.customSeed)
 		{
@@ -94,7 +94,7 @@ public class MapGen : MonoBehaviour
 		// Seeding here makes the offsets, vegetation and lairs repeat for the same seed, provided
 		// nothing else draws from Random in between.
 		UnityEngine.Random.seed = this.mapSeed;
-		Vector2 vector = new Vector2((float)UnityEngine.Random.Range(-99999, 99999), (float)UnityEngine.Random.Range(-99999, 99999));
+		Vector2 Offset = new Vector2(UnityEngine.Random.Range(-99999, 99999), UnityEngine.Random.Range(-99999, 99999));
 		this.Heights = new int[this.mapWidth, this.mapHeight];
 		this.Tileset = new int[this.mapWidth, this.mapHeight];
 		this.Troopset = new int[this.mapWidth, this.mapHeight];
@@ -102,33 +102,33 @@ public class MapGen : MonoBehaviour
 		{
 			for (int j = 0; j < this.mapWidth; j++)
 			{
-				float num = 0f;
-				num += Mathf.PerlinNoise(((float)j + vector.x) * this.Frequencies[0], ((float)i + vector.y) * this.Frequencies[0]) * this.Amplitudes[0];
-				num += Mathf.PerlinNoise(((float)j + vector.x) * this.Frequencies[1], ((float)i + vector.y) * this.Frequencies[1]) * this.Amplitudes[1];
-				num += Mathf.PerlinNoise(((float)j + vector.x) * this.Frequencies[2], ((float)i + vector.y) * this.Frequencies[2]) * this.Amplitudes[2];
+				float Height = 0f;
+				Height += Mathf.PerlinNoise((j + Offset.x) * this.Frequencies[0], (i + Offset.y) * this.Frequencies[0]) * this.Amplitudes[0];
+				Height += Mathf.PerlinNoise((j + Offset.x) * this.Frequencies[1], (i + Offset.y) * this.Frequencies[1]) * this.Amplitudes[1];
+				Height += Mathf.PerlinNoise((j + Offset.x) * this.Frequencies[2], (i + Offset.y) * this.Frequencies[2]) * this.Amplitudes[2];
 				// With LandCoverage at -0.25 this adds -0.5. Raising it shifts every tile toward
 				// higher levels.
-				num += this.LandCoverage - 0.25f;
+				Height += this.LandCoverage - 0.25f;
 				// Scales the noise sum to the range of terrain atlas entries, so each height maps
 				// to one atlas entry.
-				num *= (float)(Arc.AtlasCommand.terraCoords.Length - 1);
-				if (num < this.Levels[0])
+				Height *= Arc.AtlasCommand.terraCoords.Length - 1;
+				if (Height < this.Levels[0])
 				{
-					num = 0f;
+					Height = 0f;
 				}
-				else if (num > this.Levels[1] && num <= this.Levels[2])
+				else if (Height > this.Levels[1] && Height <= this.Levels[2])
 				{
-					num = 3f;
+					Height = 3f;
 				}
-				else if (num > this.Levels[2])
+				else if (Height > this.Levels[2])
 				{
-					num = 4f;
+					Height = 4f;
 					// Highest land is lowered by extra noise and may round down to 3 or below,
 					// which breaks up the top plateau.
-					num -= Mathf.PerlinNoise(((float)j + vector.x) * this.Frequencies[3], ((float)i + vector.y) * this.Frequencies[3]) * this.Amplitudes[3];
-					num -= Mathf.PerlinNoise(((float)j + vector.x) * this.Frequencies[0], ((float)i + vector.y) * this.Frequencies[0]) * this.Amplitudes[0];
+					Height -= Mathf.PerlinNoise((j + Offset.x) * this.Frequencies[3], (i + Offset.y) * this.Frequencies[3]) * this.Amplitudes[3];
+					Height -= Mathf.PerlinNoise((j + Offset.x) * this.Frequencies[0], (i + Offset.y) * this.Frequencies[0]) * this.Amplitudes[0];
 				}
-				this.Heights[j, i] = (int)Mathf.Round(Mathf.Clamp(num, 0f, (float)(Arc.AtlasCommand.terraCoords.Length - 1)));
+				this.Heights[j, i] = (int)Mathf.Round(Mathf.Clamp(Height, 0f, Arc.AtlasCommand.terraCoords.Length - 1));
 				// Heights 0 and 1 are marked occupied in both grids, so nothing may build or walk
 				// there.
 				if (this.Heights[j, i] <= 1)
@@ -152,44 +152,44 @@ public class MapGen : MonoBehaviour
 		{
 			for (int j = 0; j < this.mapWidth / this.chunkSize; j++)
 			{
-				int num = j * this.chunkSize;
-				int num2 = i * this.chunkSize;
-				GameObject gameObject = new GameObject("Terra" + (j + 1 + i * (this.mapWidth / this.chunkSize)).ToString());
-				gameObject.AddComponent<MeshFilter>();
-				Mesh mesh = gameObject.GetComponent<MeshFilter>().mesh;
-				MeshRenderer meshRenderer = gameObject.AddComponent<MeshRenderer>();
+				int StartX = j * this.chunkSize;
+				int StartY = i * this.chunkSize;
+				GameObject Chunk = new GameObject("Terra" + (j + 1 + i * (this.mapWidth / this.chunkSize)).ToString());
+				Chunk.AddComponent<MeshFilter>();
+				Mesh mesh = Chunk.GetComponent<MeshFilter>().mesh;
+				MeshRenderer meshRenderer = Chunk.AddComponent<MeshRenderer>();
 				meshRenderer.reflectionProbeUsage = ReflectionProbeUsage.Off;
 				meshRenderer.shadowCastingMode = ShadowCastingMode.Off;
 				meshRenderer.receiveShadows = false;
 				meshRenderer.useLightProbes = false;
-				meshRenderer.material = UnityEngine.Object.Instantiate<Material>(Resources.Load<Material>("Materials/MapMat"));
+				meshRenderer.material = UnityEngine.Object.Instantiate(Resources.Load<Material>("Materials/MapMat"));
 				meshRenderer.material.SetTexture("_MainTex", Arc.AtlasCommand.TerraAtlas());
-				Vector3[] array = new Vector3[4 * this.chunkSize * this.chunkSize];
-				int[] array2 = new int[6 * this.chunkSize * this.chunkSize];
-				int num3 = 0;
-				int num4 = 0;
-				for (int k = num2; k < num2 + this.chunkSize; k++)
+				Vector3[] Vertices = new Vector3[4 * this.chunkSize * this.chunkSize];
+				int[] Triangles = new int[6 * this.chunkSize * this.chunkSize];
+				int Vertex = 0;
+				int Triangle = 0;
+				for (int k = StartY; k < StartY + this.chunkSize; k++)
 				{
-					for (int l = num; l < num + this.chunkSize; l++)
+					for (int l = StartX; l < StartX + this.chunkSize; l++)
 					{
-						array[num3] = new Vector3((float)l, (float)k, 0f);
-						array[num3 + 1] = new Vector3((float)(l + 1), (float)k, 0f);
-						array[num3 + 2] = new Vector3((float)l, (float)(k + 1), 0f);
-						array[num3 + 3] = new Vector3((float)(l + 1), (float)(k + 1), 0f);
-						array2[num4] = num3;
-						array2[num4 + 1] = 2 + num3;
-						array2[num4 + 2] = 1 + num3;
-						array2[num4 + 3] = 2 + num3;
-						array2[num4 + 4] = 3 + num3;
-						array2[num4 + 5] = 1 + num3;
-						num3 += 4;
-						num4 += 6;
+						Vertices[Vertex] = new Vector3(l, k, 0f);
+						Vertices[Vertex + 1] = new Vector3(l + 1, k, 0f);
+						Vertices[Vertex + 2] = new Vector3(l, k + 1, 0f);
+						Vertices[Vertex + 3] = new Vector3(l + 1, k + 1, 0f);
+						Triangles[Triangle] = Vertex;
+						Triangles[Triangle + 1] = 2 + Vertex;
+						Triangles[Triangle + 2] = 1 + Vertex;
+						Triangles[Triangle + 3] = 2 + Vertex;
+						Triangles[Triangle + 4] = 3 + Vertex;
+						Triangles[Triangle + 5] = 1 + Vertex;
+						Vertex += 4;
+						Triangle += 6;
 					}
 				}
-				mesh.vertices = array;
-				mesh.triangles = array2;
+				mesh.vertices = Vertices;
+				mesh.triangles = Triangles;
 				mesh.RecalculateBounds();
-				this.Terra[j + i * (this.mapWidth / this.chunkSize)] = gameObject;
+				this.Terra[j + i * (this.mapWidth / this.chunkSize)] = Chunk;
 			}
 		}
 	}
@@ -200,24 +200,24 @@ public class MapGen : MonoBehaviour
 		{
 			for (int j = 0; j < this.mapWidth / this.chunkSize; j++)
 			{
-				int num = j * this.chunkSize;
-				int num2 = i * this.chunkSize;
+				int StartX = j * this.chunkSize;
+				int StartY = i * this.chunkSize;
 				Mesh mesh = this.Terra[j + i * (this.mapWidth / this.chunkSize)].GetComponent<MeshFilter>().mesh;
-				Vector2[] array = new Vector2[4 * this.chunkSize * this.chunkSize];
-				int num3 = 0;
-				for (int k = num2; k < num2 + this.chunkSize; k++)
+				Vector2[] UVs = new Vector2[4 * this.chunkSize * this.chunkSize];
+				int Vertex = 0;
+				for (int k = StartY; k < StartY + this.chunkSize; k++)
 				{
-					for (int l = num; l < num + this.chunkSize; l++)
+					for (int l = StartX; l < StartX + this.chunkSize; l++)
 					{
-						Vector4 vector = Arc.AtlasCommand.terraCoords[this.Heights[l, k]];
-						array[num3] = new Vector2(vector.x + Arc.AtlasCommand.uvPixelSize, vector.y + Arc.AtlasCommand.uvPixelSize);
-						array[num3 + 1] = new Vector2(vector.z - Arc.AtlasCommand.uvPixelSize, vector.y + Arc.AtlasCommand.uvPixelSize);
-						array[num3 + 2] = new Vector2(vector.x + Arc.AtlasCommand.uvPixelSize, vector.w - Arc.AtlasCommand.uvPixelSize);
-						array[num3 + 3] = new Vector2(vector.z - Arc.AtlasCommand.uvPixelSize, vector.w - Arc.AtlasCommand.uvPixelSize);
-						num3 += 4;
+						Vector4 Coords = Arc.AtlasCommand.terraCoords[this.Heights[l, k]];
+						UVs[Vertex] = new Vector2(Coords.x + Arc.AtlasCommand.uvPixelSize, Coords.y + Arc.AtlasCommand.uvPixelSize);
+						UVs[Vertex + 1] = new Vector2(Coords.z - Arc.AtlasCommand.uvPixelSize, Coords.y + Arc.AtlasCommand.uvPixelSize);
+						UVs[Vertex + 2] = new Vector2(Coords.x + Arc.AtlasCommand.uvPixelSize, Coords.w - Arc.AtlasCommand.uvPixelSize);
+						UVs[Vertex + 3] = new Vector2(Coords.z - Arc.AtlasCommand.uvPixelSize, Coords.w - Arc.AtlasCommand.uvPixelSize);
+						Vertex += 4;
 					}
 				}
-				mesh.uv = array;
+				mesh.uv = UVs;
 			}
 		}
 	}
@@ -234,39 +234,39 @@ public class MapGen : MonoBehaviour
 			{
 				for (int k = 0; k < this.mapWidth / this.chunkSize; k++)
 				{
-					int num = k * this.chunkSize;
-					int num2 = j * this.chunkSize;
-					GameObject gameObject = this.Terra[k + j * (this.mapWidth / this.chunkSize)];
-					GameObject gameObject2 = new GameObject();
-					gameObject2.transform.parent = gameObject.transform;
-					gameObject2.layer = 9;
+					int StartX = k * this.chunkSize;
+					int StartY = j * this.chunkSize;
+					GameObject Chunk = this.Terra[k + j * (this.mapWidth / this.chunkSize)];
+					GameObject VegetationParent = new GameObject();
+					VegetationParent.transform.parent = Chunk.transform;
+					VegetationParent.layer = 9;
 					if (i == 0)
 					{
-						gameObject2.name = "TreeParent";
+						VegetationParent.name = "TreeParent";
 					}
 					else
 					{
-						gameObject2.name = "RockParent";
+						VegetationParent.name = "RockParent";
 					}
-					for (int l = num2; l < num2 + this.chunkSize; l++)
+					for (int l = StartY; l < StartY + this.chunkSize; l++)
 					{
-						for (int m = num; m < num + this.chunkSize; m++)
+						for (int m = StartX; m < StartX + this.chunkSize; m++)
 						{
 							if (this.TreeCount < this.MaxTrees && i == 0 && this.Heights[m, l] == 3 && this.Tileset[m, l] == 0 && UnityEngine.Random.Range(0, 20) == 0)
 							{
-								FKObj fkobj = new FKObj("Tree");
-								fkobj.SetInitPos(m, l);
-								fkobj.SetParent(gameObject2.transform);
-								this.Trees[this.TreeCount++] = fkobj;
+								FKObj Tree = new FKObj("Tree");
+								Tree.SetInitPos(m, l);
+								Tree.SetParent(VegetationParent.transform);
+								this.Trees[this.TreeCount++] = Tree;
 							}
 							// A rock needs a row above it (l ≥ 1), and neither of the two tiles
 							// above may be of type 2.
 							if (this.RockCount < this.MaxRocks && i == 1 && this.Heights[m, l] == 3 && this.Tileset[m, l] == 0 && UnityEngine.Random.Range(0, 50) == 0 && l >= 1 && this.Tileset[m, l - 1] != 2 && (l < 2 || (l >= 2 && this.Tileset[m, l - 2] != 2)))
 							{
-								FKObj fkobj2 = new FKObj("Rock");
-								fkobj2.SetInitPos(m, l);
-								fkobj2.SetParent(gameObject2.transform);
-								this.Rocks[this.RockCount++] = fkobj2;
+								FKObj Rock = new FKObj("Rock");
+								Rock.SetInitPos(m, l);
+								Rock.SetParent(VegetationParent.transform);
+								this.Rocks[this.RockCount++] = Rock;
 							}
 						}
 					}
@@ -286,30 +286,30 @@ public class MapGen : MonoBehaviour
 		if (Arc.ScenarioStructure.SpawnEnemy)
 		{
 			int placedBefore = Arc.EnemyBuildCommand.BuildCount;
-			int num = 20000;
+			int Odds = 20000;
 			for (int i = 0; i < this.mapHeight / this.chunkSize; i++)
 			{
 				for (int j = 0; j < this.mapWidth / this.chunkSize; j++)
 				{
-					int num2 = j * this.chunkSize;
-					int num3 = i * this.chunkSize;
-					for (int k = num3; k < num3 + this.chunkSize; k++)
+					int StartX = j * this.chunkSize;
+					int StartY = i * this.chunkSize;
+					for (int k = StartY; k < StartY + this.chunkSize; k++)
 					{
-						for (int l = num2; l < num2 + this.chunkSize; l++)
+						for (int l = StartX; l < StartX + this.chunkSize; l++)
 						{
 							if (this.Heights[l, k] == 4)
 							{
-								if (UnityEngine.Random.Range(0, num) == 0)
+								if (UnityEngine.Random.Range(0, Odds) == 0)
 								{
 									if (this.Tileset[l, k] == 0 && Arc.EnemyBuildCommand.BuildCount < Arc.EnemyBuildCommand.MaxBuildings)
 									{
-										Arc.EnemyBuildCommand.Add(new Vector2((float)l, (float)k), "Crypt", "Enemy");
-										num = 20000;
+										Arc.EnemyBuildCommand.Add(new Vector2(l, k), "Crypt", "Enemy");
+										Odds = 20000;
 									}
 								}
 								else
 								{
-									num--;
+									Odds--;
 								}
 							}
 						}
@@ -329,11 +329,11 @@ public class MapGen : MonoBehaviour
 	public bool ValidPos(Vector2 SentPos)
 	{
 		bool result = true;
-		if (SentPos.x < 0f || SentPos.x >= (float)this.mapWidth)
+		if (SentPos.x < 0f || SentPos.x >= this.mapWidth)
 		{
 			result = false;
 		}
-		if (SentPos.y < 0f || SentPos.y >= (float)this.mapHeight)
+		if (SentPos.y < 0f || SentPos.y >= this.mapHeight)
 		{
 			result = false;
 		}
@@ -360,7 +360,7 @@ public class MapGen : MonoBehaviour
 		{
 			for (int j = (int)SentPos.x; j < SentPos.x + SentSize.x; j++)
 			{
-				if (this.ValidPos(new Vector2((float)j, (float)i)))
+				if (this.ValidPos(new Vector2(j, i)))
 				{
 					if (this.Tileset[j, i] != 0 && (this.Tileset[j, i] != 6 || (SetType != 15 && SetType != 16)))
 					{
@@ -390,7 +390,7 @@ public class MapGen : MonoBehaviour
 						{
 							// A stone wall under the new footprint is removed: for 15 across the
 							// whole footprint, for 16 only in its second row.
-							if (new Vector2((float)j, (float)i) == Arc.BuildCommand.Buildings[k].Pos && Arc.BuildCommand.Buildings[k].FKType == "StoneWall" && (SetType == 15 || (SetType == 16 && i >= SentPos.y + 1f && i < SentPos.y + 2f)))
+							if (new Vector2(j, i) == Arc.BuildCommand.Buildings[k].Pos && Arc.BuildCommand.Buildings[k].FKType == "StoneWall" && (SetType == 15 || (SetType == 16 && i >= SentPos.y + 1f && i < SentPos.y + 2f)))
 							{
 								Arc.BuildCommand.Remove(Arc.BuildCommand.Buildings[k].BuildIndex);
 							}
@@ -420,7 +420,7 @@ public class MapGen : MonoBehaviour
 		{
 			for (int j = (int)SentPos.x; j < SentPos.x + SentSize.x; j++)
 			{
-				if (this.ValidPos(new Vector2((float)j, (float)i)))
+				if (this.ValidPos(new Vector2(j, i)))
 				{
 					if (this.Troopset[j, i] != 0)
 					{
@@ -451,25 +451,25 @@ public class MapGen : MonoBehaviour
 				{
 					if (SetType != 13)
 					{
-						int num = this.Troopset[j, i];
+						int OldType = this.Troopset[j, i];
 						this.Troopset[j, i] = SetType;
-						if (SetType != 0 && SetType != 8 && SetType != 9 && num == 8)
+						if (SetType != 0 && SetType != 8 && SetType != 9 && OldType == 8)
 						{
 							for (int k = 0; k < Arc.TroopCommand.CurrentArmy; k++)
 							{
-								if (Arc.TroopCommand.Troops[k].Pos == new Vector2((float)j, (float)i) || Arc.TroopCommand.Troops[k].Dest == new Vector2((float)j, (float)i))
+								if (Arc.TroopCommand.Troops[k].Pos == new Vector2(j, i) || Arc.TroopCommand.Troops[k].Dest == new Vector2(j, i))
 								{
-									Arc.TroopCommand.Troops[k].SetDest(new Vector2((float)j, (float)i));
+									Arc.TroopCommand.Troops[k].SetDest(new Vector2(j, i));
 								}
 							}
 						}
-						else if (SetType != 0 && SetType != 8 && SetType != 9 && num == 9)
+						else if (SetType != 0 && SetType != 8 && SetType != 9 && OldType == 9)
 						{
 							for (int l = 0; l < Arc.EnemyCommand.CurrentArmy; l++)
 							{
-								if (Arc.EnemyCommand.Enemies[l].Pos == new Vector2((float)j, (float)i) || Arc.EnemyCommand.Enemies[l].Dest == new Vector2((float)j, (float)i))
+								if (Arc.EnemyCommand.Enemies[l].Pos == new Vector2(j, i) || Arc.EnemyCommand.Enemies[l].Dest == new Vector2(j, i))
 								{
-									Arc.EnemyCommand.Enemies[l].SetDest(new Vector2((float)j, (float)i));
+									Arc.EnemyCommand.Enemies[l].SetDest(new Vector2(j, i));
 								}
 							}
 						}
