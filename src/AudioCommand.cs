@@ -187,28 +187,28 @@ public class AudioCommand : MonoBehaviour {
     public void PlayUI(string SentType, string SentName)
     {
         AudioClip LoadedEffect = null;
-        float Multilpier = 1f;
+        float Multiplier = 1f;
 
         switch (SentType)
         {
             case "Button":
-                if (SentName == "Press") { Multilpier = 0.5f; LoadedEffect = UIClickDown; }
-                else if (SentName == "Release") { Multilpier = 0.25f; LoadedEffect = UIClickUp; }
+                if (SentName == "Press") { Multiplier = 0.5f; LoadedEffect = UIClickDown; }
+                else if (SentName == "Release") { Multiplier = 0.25f; LoadedEffect = UIClickUp; }
                 break;
             case "Sub":
-                if (SentName == "Press") { Multilpier = 0.5f; LoadedEffect = UIClickDown; }
-                else if (SentName == "Release") { Multilpier = 0.25f; LoadedEffect = UIClickUp; }
+                if (SentName == "Press") { Multiplier = 0.5f; LoadedEffect = UIClickDown; }
+                else if (SentName == "Release") { Multiplier = 0.25f; LoadedEffect = UIClickUp; }
                 break;
 
             case "Game":
-                if (SentName == "Victory") { Multilpier = 0.5f; LoadedEffect = Victory; }
-                else if (SentName == "Defeat") { Multilpier = 0.5f; LoadedEffect = Defeat; }
-                else if (SentName == "Warning") { Multilpier = 1f; LoadedEffect = Warning; }
+                if (SentName == "Victory") { Multiplier = 0.5f; LoadedEffect = Victory; }
+                else if (SentName == "Defeat") { Multiplier = 0.5f; LoadedEffect = Defeat; }
+                else if (SentName == "Warning") { Multiplier = 1f; LoadedEffect = Warning; }
                 break;
         }
 
         // UserSound is on a 0 to 10 scale; e.g. a press at setting 8 plays at 0.5 * 8 / 10 = 0.4.
-        AudioSource.PlayClipAtPoint(LoadedEffect, Vector3.zero, Multilpier * Arc.DataCommand.UserSound / 10f);
+        AudioSource.PlayClipAtPoint(LoadedEffect, Vector3.zero, Multiplier * Arc.DataCommand.UserSound / 10f);
     }
 
     public void PlayEffect(Vector2 SentPos, string SentType, string SentName)
@@ -220,28 +220,28 @@ public class AudioCommand : MonoBehaviour {
         if (Time.time - PrevTime > 0.01f)
         {
             AudioClip LoadedEffect = null;
-            float Multilpier = 1f;
+            float Multiplier = 1f;
 
             switch (SentType)
             {
                 case "Enviroment":
-                    if (SentName == "TreeHit") { Multilpier = 0.125f; LoadedEffect = TreeHit; }
-                    else if (SentName == "RockHit") { Multilpier = 0.125f; LoadedEffect = RockHit; }
+                    if (SentName == "TreeHit") { Multiplier = 0.125f; LoadedEffect = TreeHit; }
+                    else if (SentName == "RockHit") { Multiplier = 0.125f; LoadedEffect = RockHit; }
                     break;
                 case "Building":
-                    if (SentName == "PlaceBuild") { Multilpier = 0.5f; LoadedEffect = PlaceBuild; }
-                    else if (SentName == "BuildDeath") { Multilpier = 0.5f; LoadedEffect = BuildDeath; }
+                    if (SentName == "PlaceBuild") { Multiplier = 0.5f; LoadedEffect = PlaceBuild; }
+                    else if (SentName == "BuildDeath") { Multiplier = 0.5f; LoadedEffect = BuildDeath; }
                     break;
                 case "Unit":
-                    if (SentName == "TroopHit") { Multilpier = 0.5f; LoadedEffect = TroopHit; }
-                    else if (SentName == "TroopDeath") { Multilpier = 0.5f; LoadedEffect = TroopDeath; }
-                    else if (SentName == "EnemyDeath") { Multilpier = 0.5f; LoadedEffect = EnemyDeath; }
+                    if (SentName == "TroopHit") { Multiplier = 0.5f; LoadedEffect = TroopHit; }
+                    else if (SentName == "TroopDeath") { Multiplier = 0.5f; LoadedEffect = TroopDeath; }
+                    else if (SentName == "EnemyDeath") { Multiplier = 0.5f; LoadedEffect = EnemyDeath; }
                     break;
             }
 
             // Volume gets ±0.15 random variation and fades with zoom: orthographic size 20 or less
             // plays full, 70 plays at half, 120 and above is silent.
-            AudioSource.PlayClipAtPoint(LoadedEffect, NewPos, (Multilpier + Random.Range(-0.15f, 0.15f)) * (Arc.DataCommand.UserSound / 10f) * (1f - Mathf.Min(Arc.CameraControl.MainCam.orthographicSize - 20f, 100f) / 100f));
+            AudioSource.PlayClipAtPoint(LoadedEffect, NewPos, (Multiplier + Random.Range(-0.15f, 0.15f)) * (Arc.DataCommand.UserSound / 10f) * (1f - Mathf.Min(Arc.CameraControl.MainCam.orthographicSize - 20f, 100f) / 100f));
         }
 
         PrevTime = Time.time;

@@ -71,8 +71,8 @@ public class BuildWindow : MonoBehaviour
 						// Clamped to the middle 80% of the screen, so the window stays visible
 						// near the edges.
 						BWindow.transform.position = Arc.UICommand.UICam.ScreenToWorldPoint(new Vector3(
-								Mathf.Clamp(WindowPos.x, (float)Screen.width * 0.1f, (float)Screen.width * 0.9f), 
-								Mathf.Clamp(WindowPos.y, (float)Screen.height * 0.1f, (float)Screen.height * 0.9f),
+								Mathf.Clamp(WindowPos.x, Screen.width * 0.1f, Screen.width * 0.9f), 
+								Mathf.Clamp(WindowPos.y, Screen.height * 0.1f, Screen.height * 0.9f),
 								WindowPos.z));
 				}
 		}

@@ -62,7 +62,7 @@ public class MenuButton : MonoBehaviour
 				if (SentType == "Resolution" || SentType == "Fullscreen" || SentType == "Sound" || SentType == "Music") {
 
 						// Option labels use 13/16 of the global font size, e.g. 16 becomes 13.
-						TextObj.GetComponent<GUIText>().fontSize = (int)((float)Arc.UICommand.GlobalFontSize / 16f * 13f);
+						TextObj.GetComponent<GUIText>().fontSize = (int)(Arc.UICommand.GlobalFontSize / 16f * 13f);
 
 				}
 
@@ -156,7 +156,7 @@ public class MenuButton : MonoBehaviour
 
 				TextObj.GetComponent<GUIText>().text = string.Empty;
 
-				TextObj.GetComponent<GUIText>().fontSize = (int)((float)Arc.UICommand.GlobalFontSize / 16f * 12f);
+				TextObj.GetComponent<GUIText>().fontSize = (int)(Arc.UICommand.GlobalFontSize / 16f * 12f);
 
 				TextObj.GetComponent<GUIText>().lineSpacing = 1.25f;
 
