@@ -292,7 +292,7 @@ public static class BuildReferences
 												// tree always wins.
 												float ClosestDist = -1f;
 												
-												FKObj Enm = null;
+												FKObj Closest = null;
 
 												for (int i = 0; i < Arc.MapGen.TreeCount; i++) {
 														if (Arc.MapGen.Trees[i].GameObj)
@@ -301,7 +301,7 @@ public static class BuildReferences
 																{
 																		if (Vector2.Distance (Arc.MapGen.Trees[i].Pos,SentBuild.Pos) < ClosestDist || ClosestDist == -1)
 																		{
-																				Enm = Arc.MapGen.Trees[i];
+																				Closest = Arc.MapGen.Trees[i];
 				
 																				ClosestDist = Vector2.Distance(Arc.MapGen.Trees[i].Pos, SentBuild.Pos);
 																		}
@@ -309,15 +309,15 @@ public static class BuildReferences
 														}
 												}
 												
-												SentCitizen.ActionObj = Enm;
+												SentCitizen.ActionObj = Closest;
 												// With no free tree the citizen starts over from its
 												// work and looks again.
-												if (Enm == null) { SentCitizen.WorkTarget = 0; SentCitizen.WorkStage = 0; break; }
+												if (Closest == null) { SentCitizen.WorkTarget = 0; SentCitizen.WorkStage = 0; break; }
 			
 												// Reserves the tree so other woodcutters skip it.
 												SentCitizen.ActionObj.Worker = true;
 			
-												SentCitizen.Dest = SentCitizen.GetClosest(Enm.Pos);
+												SentCitizen.Dest = SentCitizen.GetClosest(Closest.Pos);
 												
 												SentCitizen.Pathing.Path = null;	
 												break;
@@ -362,7 +362,7 @@ public static class BuildReferences
 							
 												float ClosestDist = -1f;
 						
-												FKObj Enm = null;
+												FKObj Closest = null;
 						
 												for (int i = 0; i < Arc.MapGen.RockCount; i++) {
 														if (Arc.MapGen.Rocks[i].GameObj)
@@ -371,7 +371,7 @@ public static class BuildReferences
 																{
 																		if (Vector2.Distance (Arc.MapGen.Rocks[i].Pos,SentBuild.Pos) < ClosestDist || ClosestDist == -1)
 																		{
-																				Enm = Arc.MapGen.Rocks[i];
+																				Closest = Arc.MapGen.Rocks[i];
 						
 																				ClosestDist = Vector2.Distance(Arc.MapGen.Rocks[i].Pos, SentBuild.Pos);
 																		}
@@ -379,12 +379,12 @@ public static class BuildReferences
 														}
 												}
 						
-												SentCitizen.ActionObj = Enm;
-												if (Enm == null) { SentCitizen.WorkTarget = 0; SentCitizen.WorkStage = 0; break; }
+												SentCitizen.ActionObj = Closest;
+												if (Closest == null) { SentCitizen.WorkTarget = 0; SentCitizen.WorkStage = 0; break; }
 					
 												SentCitizen.ActionObj.Worker = true;
 					
-												SentCitizen.Dest = SentCitizen.GetClosest(Enm.Pos);
+												SentCitizen.Dest = SentCitizen.GetClosest(Closest.Pos);
 						
 												SentCitizen.Pathing.Path = null;	
 												break;
